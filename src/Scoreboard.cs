@@ -359,7 +359,7 @@ public class Scoreboard : MonoBehaviour
 			StartCoroutine(UpAgain(upgrade));
 
 			Globals.upgradePoints -= upgradeCost[upgrade];
-			upgradePoints = Globals.upgradePoints;
+			upgradePoints -= upgradeCost[upgrade];
 			
 			string levelPlayerPrefString;
 			if(Globals.selectedCar == 0)
@@ -1046,8 +1046,8 @@ public class Scoreboard : MonoBehaviour
 				yield return new WaitForSeconds(.02f);
 			}
 			
-			// Writes the animated total back only after the loop, so Upgrade() spends from the
-			// final amount.
+			// Writes the animated total back only after the loop; Upgrade() takes its cost off
+			// both totals, so a buy during the count is kept.
 			Globals.upgradePoints = upgradePoints;
 			if(Globals.upgradePoints > 999)
 			{

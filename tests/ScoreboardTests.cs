@@ -121,6 +121,13 @@ public class ScoreboardTests
 		Click("upgradeButtonInactive:1");
 		Assert.Equal(110, Globals.upgradePoints);
 		Assert.Equal(1, PlayerPrefs.GetInt("BlueCarUpgradetractionLevel"));
+
+		// A buy while this race's points are still counted over keeps the points counted so far.
+		Race(45, 12.25f, 3);
+		Engine.Click(Example.Find("nextButton").Value.center);
+		Engine.Run(1.5f);
+		Click("upgradeButton:2");
+		Assert.Equal(110 + 75 - 50, Globals.upgradePoints);
 	}
 
 	[Fact]
