@@ -188,19 +188,19 @@ public class Scoreboard : MonoBehaviour
 		}
 		else
 		{
-			height = (float)Screen.height;
+			height = Screen.height;
 		}
 
-		width = height * (float)(1172/1584.5f);
+		width = height * (1172/1584.5f);
 		heightAspect = (float)Screen.height/2048;
 
 
 		//SCALE IPHONE 4 ACCORDING TO SCREEN WIDTH INSTEAD OF HEIGHT OTHERWISE IT GOES PAST THE EDGES
 		if(width > Screen.width)
 		{
-			extraScaling = (float)Screen.width / width;
-			width = (float)Screen.width;
-			height = width / (float)(1172/1584.5f);
+			extraScaling = Screen.width / width;
+			width = Screen.width;
+			height = width / (1172/1584.5f);
 			heightAspect = (float)Screen.width/1536;
 		}
 
@@ -622,9 +622,9 @@ public class Scoreboard : MonoBehaviour
 
 		if(menuMode == 0)
 		{
-			GUI.DrawTexture(number100Rect, numbers[(int)earnedStars/100]);
-			GUI.DrawTexture(number1Rect, numbers[(int)earnedStars%10]);
-			GUI.DrawTexture(number10Rect, numbers[(int)(earnedStars%100)/10]);
+			GUI.DrawTexture(number100Rect, numbers[earnedStars/100]);
+			GUI.DrawTexture(number1Rect, numbers[earnedStars%10]);
+			GUI.DrawTexture(number10Rect, numbers[(earnedStars%100)/10]);
 			onScoreboard = true;
 
 			float w = scoreboardRect.width*0.947f;
@@ -699,9 +699,9 @@ public class Scoreboard : MonoBehaviour
 				// A leading zero is hidden, so single-digit bonuses show one digit.
 				if(IngameUIManager.Instance.number_Of_Stars/10 > 0)
 				{
-					GUI.DrawTexture(cogwheels4, orangeNumbers[(int)IngameUIManager.Instance.number_Of_Stars/10]);
+					GUI.DrawTexture(cogwheels4, orangeNumbers[IngameUIManager.Instance.number_Of_Stars/10]);
 				}
-				GUI.DrawTexture(cogwheels5, orangeNumbers[(int)IngameUIManager.Instance.number_Of_Stars%10]);
+				GUI.DrawTexture(cogwheels5, orangeNumbers[IngameUIManager.Instance.number_Of_Stars%10]);
 			}
 
 			if(springPower_Stars > 99)
@@ -710,16 +710,16 @@ public class Scoreboard : MonoBehaviour
 			}
 			// This assumes spring_Powers is 0..99; values outside that range would index past the
 			// numbers array.
-			GUI.DrawTexture (springpower1, numbers[(int)(GameGlobals.Instance.car.spring_Powers/10)]);
-			GUI.DrawTexture(springpower2, numbers[(int)(GameGlobals.Instance.car.spring_Powers%10)]);
+			GUI.DrawTexture (springpower1, numbers[GameGlobals.Instance.car.spring_Powers/10]);
+			GUI.DrawTexture(springpower2, numbers[GameGlobals.Instance.car.spring_Powers%10]);
 			if(calculatedSpringPowers)
 			{
 				GUI.DrawTexture(springpower3, orangePlusSign);
 				if(springPower_Stars/10 > 0)
 				{
-					GUI.DrawTexture(springpower4, orangeNumbers[(int)(springPower_Stars/10)]);
+					GUI.DrawTexture(springpower4, orangeNumbers[springPower_Stars/10]);
 				}
-				GUI.DrawTexture(springpower5, orangeNumbers[(int)(springPower_Stars%10)]);
+				GUI.DrawTexture(springpower5, orangeNumbers[springPower_Stars%10]);
 			}
 
 			GUI.DrawTexture(time1, numbers[time3Tens]);
@@ -745,9 +745,9 @@ public class Scoreboard : MonoBehaviour
 		}
 		else
 		{
-			GUI.DrawTexture(number100Rect, numbers[(int)upgradePoints/100]);
-			GUI.DrawTexture(number1Rect, numbers[(int)upgradePoints%10]);
-			GUI.DrawTexture(number10Rect, numbers[(int)(upgradePoints%100)/10]);
+			GUI.DrawTexture(number100Rect, numbers[upgradePoints/100]);
+			GUI.DrawTexture(number1Rect, numbers[upgradePoints%10]);
+			GUI.DrawTexture(number10Rect, numbers[(upgradePoints%100)/10]);
 
 			GUIStyle fancyStyle = new GUIStyle();
 			fancyStyle.normal.background = upgradeButton;
@@ -911,8 +911,8 @@ public class Scoreboard : MonoBehaviour
 				else
 				{
 					// Splits the cost into digits. Example: 150 gives hundred 1, ten 5 and one 0.
-					hundred = (int)(upgradeCost[i]/100);
-					ten = (int)((upgradeCost[i]-hundred*100)/10);
+					hundred = upgradeCost[i]/100;
+					ten = (upgradeCost[i]-hundred*100)/10;
 					one = upgradeCost[i] - hundred*100 - ten*10;
 				}
 
