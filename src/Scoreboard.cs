@@ -749,10 +749,6 @@ public class Scoreboard : MonoBehaviour
 			GUI.DrawTexture(number1Rect, numbers[upgradePoints%10]);
 			GUI.DrawTexture(number10Rect, numbers[(upgradePoints%100)/10]);
 
-			GUIStyle fancyStyle = new GUIStyle();
-			fancyStyle.normal.background = upgradeButton;
-			fancyStyle.hover.background = upgradeButtonDown;
-
 
 			float w = scoreboardRect.width*0.947f;
 			float h = scoreboardRect.height*0.396f;

@@ -240,16 +240,9 @@ namespace UnityEngine
 		}
 	}
 
-	public class GUIStyleState
-	{
-		public Texture2D background;
-	}
-
 	public class GUIStyle
 	{
 		public static GUIStyle none = new GUIStyle();
-		public GUIStyleState normal = new GUIStyleState();
-		public GUIStyleState hover = new GUIStyleState();
 	}
 
 	public static class GUI
